@@ -16,9 +16,9 @@ public class Dog : MySceneScript
 {
 	Canvas canvas;
 	/// <summary>
-	/// Index into the config "tasks" list; it starts at 1, so entry 0 is never built by this class.
+	/// Index into the config "tasks" list, starting at the first task.
 	/// </summary>
-	public int tnum = 1;
+	public int tnum = 0;
 	public int step;
 
 	private JSONObject task;
@@ -120,7 +120,7 @@ public class Dog : MySceneScript
 		if(Application.platform == RuntimePlatform.Android){
 			// Only Android converts the world point into canvas space; other platforms use the raw
 			// world point.
-			t = Camera.main.ScreenToWorldPoint(pos).WorldToCanvas (canvas);
+			t = canvas.WorldToCanvas(Camera.main.ScreenToWorldPoint(pos));
 		}else{
 			t = Camera.main.ScreenToWorldPoint(pos);
 		}

@@ -3,18 +3,21 @@ using UnityEngine;
  public static class GameObjectExtensions
 {
 	/// <summary>
-	/// One static value shared by every GameObject, so setting it on one changes what all return.
+	/// Each object keeps its own value in its UserData component; one without it has none.
 	/// </summary>
-	private static string _userData = string.Empty;
-
 	public static string getUserData(this GameObject gameObject)
 	{
-		return _userData; 
+		UserData ud = gameObject.GetComponent<UserData>();
+		return ud != null ? ud.data : string.Empty; 
 	}
 
 	public static void setUserData(this GameObject gameObject, string s)
 	{
-		_userData = s;
+		UserData ud = gameObject.GetComponent<UserData>();
+		if (ud == null) {
+			ud = gameObject.AddComponent<UserData>();
+		}
+		ud.data = s;
 	}
 
 }

@@ -56,6 +56,7 @@ public class Mainmenu : MySceneScript
     public void OnDestroy()
     {
         Debug.Log("OnDestroy "+GetType().ToString());
+        Cache.Clear();
     }
 
     public void onLogoClick()
@@ -98,8 +99,8 @@ public class Mainmenu : MySceneScript
         Debug.Log("onLangChangeClick: "+ o);
         UserData ud = o.GetComponent<UserData>();
         PlayerPrefs.SetString("lang", ud.data);
-        // The language setting is stored, then the menu scene for that language is loaded, named
-        // by the language code plus "Mainmenu".
-        Initiate.Fade(ud.data + "Mainmenu", Color.black, 3f);
+        // The language setting is stored, then the menu is reloaded, and its Start shows the title
+        // for that language.
+        Initiate.Fade("Mainmenu", Color.black, 3f);
     }
 }

@@ -104,6 +104,12 @@ public class MySceneScript : MonoBehaviour {
 		return audio.clip.length;
 	}
 
+	public void PlayAudio()
+	{
+		Debug.Log ("call PlayAudio");
+		audio.Play ();
+	}
+
 	public IEnumerator PlaySoundList(ArrayList arr, float interval, IEnumerator coroutine)
 	{
 		Debug.Log ("call PlaySoundList cnt:"+arr.Count+" interval:"+interval+" coroutine:"+coroutine);

@@ -1,0 +1,7 @@
+public enum ClickState
+{
+	None,
+	Began,
+	Moved,
+	Ended
+}

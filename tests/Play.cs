@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The game's state is static, as in one run of the program: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Runs the player on a scene with commands, as `dotnet run -- Scene` does, and reads what it printed.</summary>
+public static class Play
+{
+	static StringWriter output;
+
+	public static string Output { get { return output.ToString(); } }
+
+	public static void Start(string scene, params string[] commands)
+	{
+		output = new StringWriter();
+		Console.SetOut(output);
+		Player.Start(scene);
+		Do(commands);
+	}
+
+	public static void Do(params string[] commands)
+	{
+		foreach (string c in commands) {
+			Player.Exec(c);
+		}
+	}
+
+	public static GameObject Obj(string name)
+	{
+		return Engine.All().First(t => t.name == name).gameObject;
+	}
+
+	public static float Alpha(string name)
+	{
+		return Obj(name).GetComponent<Image>().color.a;
+	}
+
+	public static bool Flag(string name, string parameter)
+	{
+		return Obj(name).GetComponent<Animator>().GetBool(parameter);
+	}
+
+	public static int Count(string text)
+	{
+		return Regex.Matches(Output, Regex.Escape(text)).Count;
+	}
+
+	// An exception that a script did not catch itself, printed as Unity's console shows it.
+	public static void NoUncaught()
+	{
+		Assert.DoesNotMatch(new Regex(@"^\w+Exception: ", RegexOptions.Multiline), Output);
+	}
+}
