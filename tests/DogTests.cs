@@ -17,11 +17,7 @@ public class DogTests
 		Assert.Contains("Dog/ukol", Play.Output);
 		Assert.Equal(0, Play.Alpha("kost"));
 		Assert.Equal("Untagged", Play.Obj("shpric").tag);
-		Assert.Contains("call finishCorout", Play.Output);
-		Assert.True(Play.Obj("ps").GetComponent<ParticleSystem>().enableEmission);
-		Assert.Contains("kid-giggling", Play.Output);
-		Assert.True(Play.Flag("dialog", "enableShow"));
-		Play.NoUncaught();
+		Play.EndsInTheFinish();
 	}
 
 	[Fact]

@@ -38,9 +38,7 @@ public class GryadkaTests
 			Assert.Equal("morkov0", Play.Obj("morkov" + i).transform.parent.name);
 			Assert.Equal("Untagged", Play.Obj("morkov" + i).tag);
 		}
-		Assert.Contains("call finishCorout", Play.Output);
-		Assert.True(Play.Flag("dialog", "enableShow"));
-		Play.NoUncaught();
+		Play.EndsInTheFinish();
 	}
 
 	[Fact]

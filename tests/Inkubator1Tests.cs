@@ -41,9 +41,7 @@ public class Inkubator1Tests
 		Play.Do("wait 2");
 		Assert.Equal(4, Play.Count("PlayAudioFile:Inkubator1/skorlupa vol"));
 		Assert.Equal(0, Play.Alpha("pshik"));
-		Assert.Contains("call finishCorout", Play.Output);
-		Assert.True(Play.Flag("dialog", "enableShow"));
-		Play.NoUncaught();
+		Play.EndsInTheFinish();
 	}
 
 	[Fact]

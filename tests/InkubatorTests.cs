@@ -28,9 +28,7 @@ public class InkubatorTests
 		LayAndLand("kurica2", 10);
 		Play.Do("wait 1.5");
 		Assert.False(Play.Obj("kurica1").GetComponent<Animator>().enabled);
-		Assert.Contains("call finishCorout", Play.Output);
-		Assert.True(Play.Flag("dialog", "enableShow"));
-		Play.NoUncaught();
+		Play.EndsInTheFinish();
 	}
 
 	[Fact]

@@ -20,9 +20,7 @@ public class KormTests
 		Assert.Equal(0, Play.Alpha("meshok"));
 		Assert.Equal(0, Play.Alpha("vedro"));
 		Assert.Equal(new Vector3(305, -135, 0).ToString(), Play.Obj("meshok").transform.localPosition.ToString());
-		Assert.Contains("call finishCorout", Play.Output);
-		Assert.True(Play.Flag("dialog", "enableShow"));
-		Play.NoUncaught();
+		Play.EndsInTheFinish();
 	}
 
 	[Fact]

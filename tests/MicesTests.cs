@@ -29,9 +29,7 @@ public class MicesTests
 		}
 		Assert.DoesNotContain("Mouse distance finish", Play.Output);
 		Assert.Equal(4, Play.Count("call mouseRun"));
-		Assert.Contains("call finishCorout", Play.Output);
-		Assert.True(Play.Flag("dialog", "enableShow"));
-		Play.NoUncaught();
+		Play.EndsInTheFinish();
 	}
 
 	[Fact]

@@ -51,6 +51,16 @@ public static class Play
 		return Regex.Matches(Output, Regex.Escape(text)).Count;
 	}
 
+	// Particles and the giggle come in finishCorout, which then asks the dialog to show.
+	public static void EndsInTheFinish()
+	{
+		Assert.Contains("call finishCorout", Output);
+		Assert.True(Obj("ps").GetComponent<ParticleSystem>().enableEmission);
+		Assert.Contains("PlayAudioFile:kid-giggling vol", Output);
+		Assert.True(Flag("dialog", "enableShow"));
+		NoUncaught();
+	}
+
 	// An exception that a script did not catch itself, printed as Unity's console shows it.
 	public static void NoUncaught()
 	{
