@@ -167,7 +167,6 @@ namespace UnityEngine
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public T GetComponent<T>() where T : class { return go.GetComponent<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return go.GetComponentsInChildren<T>(); }
-		public void SendMessage(string method, object value) { go.SendMessage(method, value); }
 	}
 
 	public class Behaviour : Component
@@ -197,7 +196,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles;
 
 		public Transform parent { get { return parentT; } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int i) { return children[i]; }
 
 		public Vector3 lossyScale
@@ -211,8 +209,6 @@ namespace UnityEngine
 			get { return parentT == null ? localPosition : parentT.position + Vector3.Scale(parentT.lossyScale, localPosition); }
 			set { localPosition = parentT == null ? value : Unscale(value - parentT.position, parentT.lossyScale); }
 		}
-
-		public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
 		static Vector3 Unscale(Vector3 v, Vector3 s)
 		{
