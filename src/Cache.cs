@@ -23,7 +23,7 @@ public static class Cache
 
     public static void AddImage (string key, Image obj)
     {
-        AddComponent(key, obj);
+        AddComponent(key + ".Image", obj);
     }
 
     public static void AddComponent (string key, Component obj)
@@ -32,17 +32,17 @@ public static class Cache
     }
 
     /// <summary>
-    /// Looks the component up by the object's name alone, so two component types requested with the
-    /// same key share one entry and the first one cached wins.
+    /// Looks the component up by the object's name and the component type, e.g. "dialog.Animator".
     /// </summary>
     public static Component GetComponent (string key, string componentType)
     {
         DebugLog("call GetComponent " + key + " componentType:" + componentType);
         Component c = null; 
 
-        if (_comps.ContainsKey(key))
+        string refKey = key + "." + componentType;
+        if (_comps.ContainsKey(refKey))
         {
-            c = _comps[key];
+            c = _comps[refKey];
         }
         else
         {
@@ -54,7 +54,7 @@ public static class Cache
                 c = o.GetComponent(componentType);
                 if (c != null)
                 {
-                    AddComponent(key, c);
+                    AddComponent(refKey, c);
                 }
             }
         }
@@ -67,9 +67,9 @@ public static class Cache
         DebugLog("call GetComponent " + o + "key:" + key + " componentType:" + componentType);
         Component c = null;
 
-        // The key includes parent name, child path and type, e.g. "Canvas/btn.Image", so it cannot
-        // clash with the plain-name keys used by the other overload.
-        string refKey = o.name + "/" + key + "." + componentType;
+        // The key includes the parent's instance id, child path and type, e.g. "1234/btn.Image", so
+        // objects that share a name keep their own entries.
+        string refKey = o.GetInstanceID() + "/" + key + "." + componentType;
         if (_comps.ContainsKey(refKey))
         {
             c = _comps[refKey];
@@ -107,16 +107,14 @@ public static class Cache
         DebugLog("call GameObject " + o + " key:" + key);
         GameObject obj = null;
 
-        string refKey = o.name + "/" + key;
+        string refKey = o.GetInstanceID() + "/" + key;
         if (_cache.ContainsKey(refKey))
         {
             obj = _cache[refKey];
         }
         else
         {
-            // The parent is resolved by name through Get(string), not from o itself; if no active
-            // object has that name, this throws.
-            Transform child = Cache.Get(o.name).transform.Find(key);
+            Transform child = o.transform.Find(key);
             obj = child != null ? child.gameObject : null;
             if (obj != null)
             {

@@ -201,7 +201,7 @@ public class Dialog : MySceneScript
                             src.transform.position = t.pos;
                             src.GetComponent<Image>().DOFade(1, 0.3f);
                             var targObj = Cache.Get("ind_targ");
-                            targObj.transform.DOMove(targ, 0.5f, true);
+                            targObj.transform.DOMove(targ, 0.5f);
                             execAction(task.GetField("action").str, t, false);
                         }
                         else // finished

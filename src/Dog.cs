@@ -117,12 +117,11 @@ public class Dog : MySceneScript
 	void Update()
 	{
 		Vector3 t;
+		// Every platform converts the world point into canvas space.
 		if(Application.platform == RuntimePlatform.Android){
-			// Only Android converts the world point into canvas space; other platforms use the raw
-			// world point.
 			t = canvas.WorldToCanvas(Camera.main.ScreenToWorldPoint(pos));
 		}else{
-			t = Camera.main.ScreenToWorldPoint(pos);
+			t = canvas.WorldToCanvas(Camera.main.ScreenToWorldPoint(pos));
 		}
 
 		switch (click) {
@@ -154,7 +153,7 @@ public class Dog : MySceneScript
 			if (dialog.transform.localPosition.y == 35)
 			{
 				Rect r=dialog.GetComponent<RectTransform> ().rect;
-				if (!r.Contains (t))
+				if (!r.Contains (t - dialog.transform.localPosition))
 				{
 					Animator anim = (Animator)Cache.GetComponent ("dialog", "Animator");
 					anim.SetTrigger ("enableHide");

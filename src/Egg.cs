@@ -85,7 +85,7 @@ public class Egg : MySceneScript
 
 					Debug.Log("!!!!!!!!!: kurica"+i+"/egg" + kl.eggCnt );
 					
-					GameObject g = Cache.Get ("kurica" + i+"/egg" + kl.eggCnt);
+					GameObject g = Cache.Get ("kurica" + i+"/egg" + (kl.eggCnt-1));
 					if(g != null)
 					{
 						anim = (Animator)Cache.GetComponent ("kurica" + i + "/egg" + (kl.eggCnt-1),"Animator");

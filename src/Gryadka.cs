@@ -162,7 +162,7 @@ public class Gryadka : MySceneScript
                 if (dl.transform.localPosition.y == 35f)
                 {
                     Rect r = dl.GetComponent<RectTransform>().rect;
-                    if (!r.Contains(t))
+                    if (!r.Contains(t - dl.transform.localPosition))
                     {
                         Animator animator = (Animator)Cache.GetComponent("dialog", "Animator"); ;
                         animator.SetTrigger("enableHide");

@@ -144,7 +144,7 @@ public class Inkubator : MySceneScript
                 if (dialog.transform.localPosition.y == 35)
                 {
                     Rect r = dialog.GetComponent<RectTransform>().rect;
-                    if (!r.Contains(t))
+                    if (!r.Contains(t - dialog.transform.localPosition))
                     {
                         var anim = (Animator)Cache.GetComponent("dialog", "Animator");
                         anim.SetTrigger("enableHide");
@@ -158,11 +158,11 @@ public class Inkubator : MySceneScript
                 {
                     Rect rect = canvas.GetComponent<RectTransform>().rect;
                     Rect rectO = Cache.GetImage(obj.name).rectTransform.rect;
-                    // The bottom bound is lowered by bannerHeight so the object cannot be dragged
-                    // into the strip a banner occupies; e.g. with t.y = -200, rectO.yMin = -50 and
-                    // scale 1, oMin.y = -340.
-                    Vector2 oMin = new Vector2(t.x + rectO.xMin * obj.transform.localScale.x, t.y + rectO.yMin * obj.transform.localScale.y - bannerHeight);
-                    Vector2 oMax = new Vector2(t.x + rectO.xMax * obj.transform.localScale.x, t.y + rectO.yMax * obj.transform.localScale.y);
+                    // The object keeps its own y, so only the pointer's x decides. The bottom bound
+                    // is lowered by bannerHeight so the object cannot be dragged into the strip a
+                    // banner occupies; e.g. with y = -200, rectO.yMin = -50 and scale 1, oMin.y = -340.
+                    Vector2 oMin = new Vector2(t.x + rectO.xMin * obj.transform.localScale.x, obj.transform.localPosition.y + rectO.yMin * obj.transform.localScale.y - bannerHeight);
+                    Vector2 oMax = new Vector2(t.x + rectO.xMax * obj.transform.localScale.x, obj.transform.localPosition.y + rectO.yMax * obj.transform.localScale.y);
                     // The move is refused, not clamped, when either corner would leave the canvas,
                     // so the object stops at its last valid position.
                     if (rect.Contains(oMin) && rect.Contains(oMax))

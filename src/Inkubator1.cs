@@ -33,6 +33,10 @@ public class Inkubator1 : MySceneScript
     /// </summary>
     bool[] lampState = new bool[2];
     /// <summary>
+    /// lampOn[k] is whether lamp k+1 is switched on now, set on the click and not at the fade's end.
+    /// </summary>
+    bool[] lampOn = new bool[2];
+    /// <summary>
     /// Rotation count per egg, capped at 2; the sum reaching 8 means every egg has been turned
     /// twice.
     /// </summary>
@@ -158,7 +162,7 @@ public class Inkubator1 : MySceneScript
                 if(dialog.transform.localPosition.y == 35)
                 {
                     Rect r = dialog.GetComponent<RectTransform>().rect;
-                    if (!r.Contains(t))
+                    if (!r.Contains(t - dialog.transform.localPosition))
                     {
                         var anim = (Animator)Cache.GetComponent("dialog", "Animator");
                         anim.SetTrigger("enableHide");
@@ -288,9 +292,9 @@ public class Inkubator1 : MySceneScript
         int indx = int.Parse(o.name.Substring(o.name.Length - 1));
         GameObject lampo = Cache.Get("lamp" + indx);
         Image svet = Cache.GetImage(lampo, "svet");
-        // Toggles by the current alpha; a fade still in progress has alpha below 1, so a fast
-        // second click counts as switching on again.
-        float alpha = svet.color.a == 1f ? 0f : 1f;
+        // Toggles by the switch state, so a fast second click during the fade switches it back.
+        float alpha = lampOn[indx - 1] ? 0f : 1f;
+        lampOn[indx - 1] = alpha == 1f;
         svet.DOFade(alpha, 0.2f);
 
         if (alpha == 1f)
@@ -390,10 +394,12 @@ public class Inkubator1 : MySceneScript
                     eggBlock[i - 1] = false;
                     
                 }
-                // Toggling both lamps turns them off, assuming both are lit at this point;
-                // lampState stays true so eggs do not re-unlock.
-                onLampClick(Cache.Get("lamp1"));
-                onLampClick(Cache.Get("lamp2"));
+                // Toggling the lit lamps turns them off; lampState stays true so eggs do not
+                // re-unlock.
+                if (lampOn[0])
+                    onLampClick(Cache.Get("lamp1"));
+                if (lampOn[1])
+                    onLampClick(Cache.Get("lamp2"));
             }
         }
     }

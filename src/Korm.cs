@@ -161,7 +161,7 @@ public class Korm : MySceneScript
                 if (gd.transform.localPosition.y == 35)
                 {
                     Rect r = gd.GetComponent<RectTransform>().rect;
-                    if(!r.Contains(t))
+                    if(!r.Contains(t - gd.transform.localPosition))
                     {
                         Animator va = (Animator)Cache.GetComponent("dialog", "Animator");
                         va.SetTrigger("enableHide");
@@ -235,7 +235,7 @@ public class Korm : MySceneScript
 
                             Cache.GetImage(go.name).DOFade(1, 0.3f);
 
-                            Cache.Get("ind_targ").transform.DOMove(targPosition, 0.5f, true);
+                            Cache.Get("ind_targ").transform.DOMove(targPosition, 0.5f);
                             execAction(task.GetField("action").str, fmt, false);
 
                           

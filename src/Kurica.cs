@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 using Calvavan;
 
@@ -118,10 +119,10 @@ public class Kurica : MySceneScript
 
     public Vector2 parseStringToVector2(string s)
     {
-        // Accepts "(x, y)" or "x,y"; parsing uses the current culture's number format.
+        // Accepts "(x, y)" or "x,y", with a dot for decimals whatever the device's culture.
         s = s.Replace("(", string.Empty).Replace(")", string.Empty).Replace(" ", string.Empty);
         string[] ss = s.Split(',');
-        Vector2 v = new Vector2(float.Parse(ss[0]), float.Parse(ss[1]));
+        Vector2 v = new Vector2(float.Parse(ss[0], CultureInfo.InvariantCulture), float.Parse(ss[1], CultureInfo.InvariantCulture));
         return v;
     }
 

@@ -139,6 +139,7 @@ public class Mices : MySceneScript {
 			// after queuing, so taps during the strike are ignored until the sequence ends.
 			if (!lapaBlock && canvasPos.y <= -130f) {
 				Sequence s = DOTween.Sequence ();
+				Sequence run = mseq;
 				PlayAudioFile ("Mices/udar#18000");
 
 				s.Append(Cache.Get ("lapa").transform.DOLocalMoveX (canvasPos.x, 0.2f));
@@ -180,9 +181,13 @@ public class Mices : MySceneScript {
 				}));
 				// The paw returns to rest at y -695 after a 0.1 s pause.
 				s.Append(Cache.Get ("lapa").transform.DOLocalMoveY (-695f, 0.3f).SetDelay (0.1f));
+				// Only a run that goes on unblocks the paw; once the mouse is caught or eats, the next
+				// mouseRun does.
 				s.OnComplete (() => {
-					Debug.Log("Unblock lapa");
-					lapaBlock = false;
+					if (mseq == run) {
+						Debug.Log("Unblock lapa");
+						lapaBlock = false;
+					}
 				});
 
 				lapaBlock = true;
@@ -194,7 +199,7 @@ public class Mices : MySceneScript {
 			if (dialog.transform.localPosition.y == 35f) {
 				RectTransform rectTransform = dialog.GetComponent<RectTransform> ();
 				Rect mainRect = rectTransform.rect;
-				if (!mainRect.Contains (canvasPos)) {
+				if (!mainRect.Contains (canvasPos - dialog.transform.localPosition)) {
 					Animator anim = Cache.GetComponent ("dialog", "Animator") as Animator;
 					anim.SetTrigger ("enableHide");
 				}

@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using System;
 using System.Collections;
 using System.Collections.Generic; 
+using System.Globalization;
 using DG.Tweening;
 
 /// <summary>
@@ -79,7 +80,7 @@ public class MySceneScript : MonoBehaviour {
 		arr = filename.Split (new char[] { ':' });
 		if (arr.Length > 1) {
 			filename = arr [0];
-			vol = float.Parse (arr [1]);
+			vol = float.Parse (arr [1], CultureInfo.InvariantCulture);
 		}
 
 		AudioClip clip = Resources.Load ("Sounds/" + filename, typeof(AudioClip)) as AudioClip;
@@ -101,7 +102,7 @@ public class MySceneScript : MonoBehaviour {
 			}
 			Debug.Log("CLIP NAME:"+audio.clip.name+" LENGTH:"+audio.clip.length);
 		} 
-		return audio.clip.length;
+		return clip != null ? audio.clip.length : 0f;
 	}
 
 	public void PlayAudio()
@@ -122,7 +123,7 @@ public class MySceneScript : MonoBehaviour {
 			// starts after the last entry.
 			string[] s = arr [i].ToString ().Split (new char[] { ':' });
 			if (s.Length > 1) {
-				vol = float.Parse(s [1]);
+				vol = float.Parse(s [1], CultureInfo.InvariantCulture);
 			}
 			if (s [0] != string.Empty) {
 				dur = PlayAudioFile (s [0], vol);
@@ -150,7 +151,7 @@ public class MySceneScript : MonoBehaviour {
 		// Accepts "(x, y)" text, e.g. "(1.5, -2)" gives (1.5, -2).
 		s = s.Replace ("(", string.Empty).Replace (")", string.Empty).Replace (" ", string.Empty);
 		string[] arr = s.Split (new char[] {','});
-		Vector2 v = new Vector2 (float.Parse (arr[0]), float.Parse (arr[1]));
+		Vector2 v = new Vector2 (float.Parse (arr[0], CultureInfo.InvariantCulture), float.Parse (arr[1], CultureInfo.InvariantCulture));
 		return v;
 	}
 

@@ -92,6 +92,10 @@ namespace UnityEngine
 	{
 		public virtual string name { get; set; }
 		internal bool destroyed;
+		static int lastId;
+		readonly int id = ++lastId;
+
+		public int GetInstanceID() { return id; }
 
 		public static void Destroy(Object o) { Engine.Destroy(o is Component c ? c.gameObject : (GameObject)o); }
 		public static void DontDestroyOnLoad(Object o) { Engine.keep.Add(o is Component c ? c.gameObject : (GameObject)o); }

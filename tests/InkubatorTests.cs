@@ -53,5 +53,9 @@ public class InkubatorTests
 		Play.Do("release", "wait 0.5");
 		Assert.Equal(1, Play.Alpha("ind"));
 		Assert.Equal(new Vector3(-340, -200, 0).ToString(), Play.Obj("korzina").transform.localPosition.ToString());
+
+		// The pointer drifting down into the banner strip or up to the top edge still moves it along.
+		Play.Do("press 300 160", "move 400 20", "move 500 710", "release");
+		Assert.Equal(new Vector3(-140, -200, 0).ToString(), Play.Obj("korzina").transform.localPosition.ToString());
 	}
 }

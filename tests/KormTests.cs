@@ -46,6 +46,15 @@ public class KormTests
 	}
 
 	[Fact]
+	public void IndicatorOffsetReadsTheSameWithCommaDecimals()
+	{
+		Play.InRussian(() => Play.Start("Korm", feeding[..5]));
+		Vector3 kormushka = Play.Obj("kormushka").transform.position;
+		Assert.Equal(new Vector3(kormushka.x, kormushka.y + 0.5f, 0).ToString(), Play.Obj("ind_targ").transform.position.ToString());
+		Play.NoUncaught();
+	}
+
+	[Fact]
 	public void DialogScriptFeedsAndHidesBothIndicators()
 	{
 		Play.Start("Dialog", feeding);

@@ -48,6 +48,17 @@ public class MicesTests
 	}
 
 	[Fact]
+	public void PawMissingTheRunningMouseStrikesAgainButNotWhileItEats()
+	{
+		// The mouse runs from 1 s to about 3 s; the paw strikes at canvas x -540, far behind it.
+		Play.Start("Mices", "wait 1.2", "press 100 100", "release", "wait 1.3", "press 100 100", "release", "wait 1.1");
+		Assert.Contains("Mouse distance finish", Play.Output);
+		Play.Do("press 100 100", "release", "wait 1");
+		Assert.Equal(2, Play.Count("PlayAudioFile:Mices/udar#18000 vol"));
+		Assert.DoesNotContain("POIMAL!!!", Play.Output);
+	}
+
+	[Fact]
 	public void PawStrikesOnlyInTheLowerBandOnceTheMouseRuns()
 	{
 		Play.Start("Mices", "wait 0.1", "press 640 100", "release", "wait 0.6");

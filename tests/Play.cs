@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -28,6 +29,18 @@ public static class Play
 	{
 		foreach (string c in commands) {
 			Player.Exec(c);
+		}
+	}
+
+	// Runs a part of a test with decimals written with a comma, as on a Russian device.
+	public static void InRussian(Action action)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+		try {
+			action();
+		} finally {
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 

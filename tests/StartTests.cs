@@ -86,7 +86,8 @@ public class StartTests
 	{
 		Play.Start("Mainmenu", "wait 0.1");
 		Mainmenu menu = Play.Obj("Main Camera").GetComponent<Mainmenu>();
-		Assert.Equal(0.5f, menu.PlayAudioFile("Dog/puppy:0.3#18000"));
+		Assert.Equal(0f, menu.PlayAudioFile("Dog/nosuch"));
+		Play.InRussian(() => Assert.Equal(0.5f, menu.PlayAudioFile("Dog/puppy:0.3#18000")));
 		Assert.Equal("puppy", menu.audio.clip.name);
 		Assert.Equal(0.3f, menu.audio.volume);
 		Assert.Equal(0f, menu.PlayAudioFile(string.Empty));
@@ -116,7 +117,7 @@ public class StartTests
 		Assert.Equal("mouthpop", menu.audio.clip.name);
 		Play.Do("wait 0.8");
 		Assert.Equal("mouthpop", menu.audio.clip.name);
-		Play.Do("wait 0.3");
+		Play.InRussian(() => Play.Do("wait 0.3"));
 		Assert.Equal("kid-giggling", menu.audio.clip.name);
 		Assert.Equal(0.5f, menu.audio.volume);
 		Assert.False(ran);
@@ -180,6 +181,14 @@ public class StartTests
 		Assert.Same(Play.Obj("dimok"), Cache.Get(plate, "dimok"));
 		Assert.Same(Play.Obj("dimok").GetComponent<Animator>(), Cache.GetComponent(plate, "dimok", "Animator"));
 		Assert.Same(Play.Obj("lapa").GetComponent<Image>(), Cache.GetImage("lapa"));
+		Assert.Same(Play.Obj("dialog").GetComponent<Animator>(), Cache.GetComponent("dialog", "Animator"));
+		Assert.Same(Play.Obj("dialog").GetComponent<Image>(), Cache.GetImage("dialog"));
+
+		// Objects that share a name each keep their own children.
+		GameObject mouse1 = Play.Obj("mouse1"), mouse2 = Play.Obj("mouse2");
+		mouse2.name = "mouse1";
+		Assert.Same(mouse1.transform.Find("glaza").GetComponent<Animator>(), Cache.GetComponent(mouse1, "glaza", "Animator"));
+		Assert.Same(mouse2.transform.Find("glaza").GetComponent<Animator>(), Cache.GetComponent(mouse2, "glaza", "Animator"));
 		plate.name = "tarelka";
 		Assert.Same(plate, Cache.Get("plate"));
 		Cache.Clear();
