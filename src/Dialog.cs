@@ -411,7 +411,7 @@ public class Dialog : MySceneScript
         Initiate.Fade("Mainmenu", Color.black, 3f);
     }
 
-    void gn()
+    void restoreSrcIndicator()
     {
         GameObject src = Cache.Get("ind_src");
         src.GetComponent<Image>().DOFade(1, 0.3f);

@@ -414,7 +414,7 @@ public class Dog : MySceneScript
 		Initiate.Fade (SceneManager.GetActiveScene().name, Color.black, 3);
 	}
 
-	void go()
+	void restoreSrcIndicator()
 	{
 		GameObject go = Cache.Get("ind_src");
 		Cache.GetImage (go.name).DOFade (1, 0.3f);

@@ -588,7 +588,7 @@ public class Gryadka : MySceneScript
         Debug.Log("call onRefreshClick");
         Initiate.Fade(SceneManager.GetActiveScene().name, Color.black, 3.0f);
     }
-    void gp()
+    void restoreSrcIndicator()
     {
         showIndicators();
         Cache.GetImage("ind_src").DOFade(1, 0.3f);
