@@ -200,8 +200,7 @@ public class Dialog : MySceneScript
                             GameObject src = Cache.Get("ind_src");
                             src.transform.position = t.pos;
                             src.GetComponent<Image>().DOFade(1, 0.3f);
-                            var targObj = Cache.Get("ind_targ");
-                            targObj.transform.DOMove(targ, 0.5f);
+                            Cache.Get("ind_targ").transform.DOMove(targ, 0.5f);
                             execAction(task.GetField("action").str, t, false);
                         }
                         else // finished
@@ -212,7 +211,7 @@ public class Dialog : MySceneScript
                             showNextTaskStep(task.GetField("end"));
                             execAction(task.GetField("action").str, t, false);
                             var indTarg = Cache.GetImage("ind_targ");
-                            indTarg.GetComponent<Image>().DOFade(0, 0.3f);
+                            indTarg.DOFade(0, 0.3f);
                             GameObject o = Cache.Get(task.GetField("task").GetField("src").str);
                             // Untagging stops the finished source from being captured again.
                             o.tag = "Untagged";
@@ -224,14 +223,14 @@ public class Dialog : MySceneScript
                             else // completed all tasks
                             {
                                 var indSrc = Cache.GetImage("ind_src");
-                                indSrc.GetComponent<Image>().DOFade(0, 0.3f);
-                                indTarg.GetComponent<Image>().DOFade(0, 0.3f);
+                                indSrc.DOFade(0, 0.3f);
+                                indTarg.DOFade(0, 0.3f);
                             }
                         }
                     }
                     else
                     {
-                        var seq = obj.transform.DOLocalMove(retObjPos, 0.3f, true)
+                        obj.transform.DOLocalMove(retObjPos, 0.3f, true)
                             .OnComplete(() => {
                                 GameObject src = Cache.Get("ind_src");
                                 src.GetComponent<Image>().DOFade(1, 0.3f);

@@ -129,7 +129,7 @@ public class Dog : MySceneScript
 			Debug.Log("BEGAN POS:" + pos + " t:" + t);
 
 			PointerEventData ped= new PointerEventData (EventSystem.current);
-			ped.position = (Vector2)pos;
+			ped.position = pos;
 		
 			List<RaycastResult> raycastResults = new List<RaycastResult>();
 

@@ -164,7 +164,7 @@ public class Gryadka : MySceneScript
                     Rect r = dl.GetComponent<RectTransform>().rect;
                     if (!r.Contains(t - dl.transform.localPosition))
                     {
-                        Animator animator = (Animator)Cache.GetComponent("dialog", "Animator"); ;
+                        Animator animator = (Animator)Cache.GetComponent("dialog", "Animator");
                         animator.SetTrigger("enableHide");
                     }
                 }
@@ -558,7 +558,7 @@ public class Gryadka : MySceneScript
     {
         Debug.Log("call onHomeClick");
         
-        Animator anim = (Animator)Cache.GetComponent("dialog", "Animator"); ;
+        Animator anim = (Animator)Cache.GetComponent("dialog", "Animator");
         anim.SetTrigger("enableShow");
 
     }

@@ -203,7 +203,7 @@ public class Korm : MySceneScript
 
                     // Distance is measured in world units between world positions, matching
                     // maxDist.
-                    float dist = Vector2.Distance((Vector2)obj.transform.position, targPosition);
+                    float dist = Vector2.Distance(obj.transform.position, targPosition);
                     Debug.Log("Distance: " + dist);
                     if (dist < maxDist)
                     {

@@ -304,7 +304,7 @@ public class Mices : MySceneScript {
 			mseq.Append(Cache.GetImage (Cache.Get ("plate"), "dimok").DOFade (0f, 0.2f));
 
 			// Relative: 10 right and 90 up from wherever the mouse stands.
-			mseq.Append(Cache.Get ("mouse").transform.DOLocalMove ((Vector3)new Vector2(10f, 90f), 0.4f).SetRelative ());
+			mseq.Append(Cache.Get ("mouse").transform.DOLocalMove (new Vector2(10f, 90f), 0.4f).SetRelative ());
 			mseq.Append(Cache.Get ("mouse").transform.DOLocalMoveX (430f, 0.6f).SetDelay (0.2f).SetRelative ());
 			mseq.Append(Cache.GetImage ("mouse").DOFade (0f, 0.2f));
 			mseq.OnComplete(() => {
