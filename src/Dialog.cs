@@ -318,23 +318,23 @@ public class Dialog : MySceneScript
 
         // "targ" holds entries separated by '|', each either "name" or "name:x,y"; every named
         // object must exist or o is null and the next line throws.
-        string[] pos = task.GetField("task").GetField("targ").str.Split('|');
+        string[] targs = task.GetField("task").GetField("targ").str.Split('|');
         
         targetPos.Clear();
-        foreach(string p in pos)
+        foreach(string p in targs)
         {
-            string[] extPos = p.Split(':');
+            string[] parts = p.Split(':');
             // With more than one ':', the parts after the second are dropped.
-            string objName = extPos.Length > 1 ? extPos[0] : p;
-            string extVal = extPos.Length > 1 ? extPos[1] : null;
+            string objName = parts.Length > 1 ? parts[0] : p;
+            string extVal = parts.Length > 1 ? parts[1] : null;
 
             GameObject o = Cache.Get(objName);            
             myTarget m = new myTarget(objName, o.transform.position, extVal);
             targetPos.Add(m);
         }
            
-        GameObject obj = Cache.Get(task.GetField("task").GetField("src").str);
-        obj.tag = "DRAGGED";
+        GameObject src = Cache.Get(task.GetField("task").GetField("src").str);
+        src.tag = "DRAGGED";
         showNextTaskStep(task.GetField("start"));
     }
 
@@ -387,15 +387,15 @@ public class Dialog : MySceneScript
             ind.GetComponent<Image>().DOFade(1, 0.3f);
             // "obj" is either "name" or "name:x,y", where x,y is a world-space offset added to
             // that object's position.
-            string[] pos = v.GetField("obj").str.Split(':');
-            string obj = pos.Length > 1 ? pos[0] : v.GetField("obj").str;
-            string extVal = pos.Length > 1 ? pos[1] : null;
-            Vector3 p = Cache.Get(obj).transform.position;
-            if (pos.Length > 1)
+            string[] parts = v.GetField("obj").str.Split(':');
+            string objName = parts.Length > 1 ? parts[0] : v.GetField("obj").str;
+            string extVal = parts.Length > 1 ? parts[1] : null;
+            Vector3 p = Cache.Get(objName).transform.position;
+            if (parts.Length > 1)
             {
-                Vector2 x = parseStringToVector2(extVal);
-                p.x += x.x;
-                p.y += x.y;
+                Vector2 offset = parseStringToVector2(extVal);
+                p.x += offset.x;
+                p.y += offset.y;
             }
             // z is zeroed so the indicator stays on the canvas plane whatever depth the source
             // object has.

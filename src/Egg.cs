@@ -59,14 +59,14 @@ public class Egg : MySceneScript
 			// Sibling index 1 keeps the egg above the basket's first child.
 			transform.SetSiblingIndex (1);
 			float y = go.transform.localPosition.y;
-			Sequence m_seq1 = DOTween.Sequence ();
+			Sequence eggSeq = DOTween.Sequence ();
 			
-			m_seq1.Append (transform.DOLocalMove (new Vector2 (go.transform.position.x + UnityEngine.Random.Range (70, -70), go.transform.position.y + UnityEngine.Random.Range (-35, -55)), 0.2f));
-            m_seq1.Append (transform.DOLocalRotate (new Vector3 (0, 0, UnityEngine.Random.Range (-15, 45)), 0.2f));
+			eggSeq.Append (transform.DOLocalMove (new Vector2 (go.transform.position.x + UnityEngine.Random.Range (70, -70), go.transform.position.y + UnityEngine.Random.Range (-35, -55)), 0.2f));
+            eggSeq.Append (transform.DOLocalRotate (new Vector3 (0, 0, UnityEngine.Random.Range (-15, 45)), 0.2f));
             
-            Sequence m_seq2 = DOTween.Sequence ();
-			m_seq2.Append (go.transform.DOLocalMoveY (y-5f, 0.1f));
-			m_seq2.Append (go.transform.DOLocalMoveY (y, 0.1f));
+            Sequence korzinaSeq = DOTween.Sequence ();
+			korzinaSeq.Append (go.transform.DOLocalMoveY (y-5f, 0.1f));
+			korzinaSeq.Append (go.transform.DOLocalMoveY (y, 0.1f));
 
 			PlayAudioFile ("Gryadka/bam");
 
@@ -81,14 +81,14 @@ public class Egg : MySceneScript
 				for (int i=1; i<4; i++) {
 					Animator anim = (Animator)Cache.GetComponent ("kurica" + i,"Animator");
 					anim.enabled = false;
-					Kurica kl=Cache.Get ("kurica"+i).GetComponent<Kurica> ();
+					Kurica kurica=Cache.Get ("kurica"+i).GetComponent<Kurica> ();
 
-					Debug.Log("!!!!!!!!!: kurica"+i+"/egg" + kl.eggCnt );
+					Debug.Log("!!!!!!!!!: kurica"+i+"/egg" + kurica.eggCnt );
 					
-					GameObject g = Cache.Get ("kurica" + i+"/egg" + (kl.eggCnt-1));
+					GameObject g = Cache.Get ("kurica" + i+"/egg" + (kurica.eggCnt-1));
 					if(g != null)
 					{
-						anim = (Animator)Cache.GetComponent ("kurica" + i + "/egg" + (kl.eggCnt-1),"Animator");
+						anim = (Animator)Cache.GetComponent ("kurica" + i + "/egg" + (kurica.eggCnt-1),"Animator");
 						anim.Stop ();
 					}
 				}
@@ -103,10 +103,10 @@ public class Egg : MySceneScript
 	IEnumerator finishCorout()
 	{
 		Debug.Log("call finishCorout");
-		Inkubator sn=Cache.Get ("Main Camera").GetComponent<Inkubator>();
-		sn.showParticleSystem();
+		Inkubator ink=Cache.Get ("Main Camera").GetComponent<Inkubator>();
+		ink.showParticleSystem();
 		PlayAudioFile ("kid-giggling");
 		yield return new WaitForSeconds(1);
-		sn.onHomeClick ();
+		ink.onHomeClick ();
 	}
 }

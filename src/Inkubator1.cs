@@ -258,8 +258,8 @@ public class Inkubator1 : MySceneScript
         // Counted when the hatch sequence is scheduled, not when it finishes, so the finale may
         // start before the last fade completes.
         cipsCnt++;
-        GameObject o1 = Cache.Get(o, "egg_3");
-        Animator an = o1.transform.Find("glaza").GetComponent<Animator>();
+        GameObject chick = Cache.Get(o, "egg_3");
+        Animator an = chick.transform.Find("glaza").GetComponent<Animator>();
 
         yield return new WaitForSeconds(1f);
         an.SetBool("enableGlaza", true);

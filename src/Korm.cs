@@ -163,8 +163,8 @@ public class Korm : MySceneScript
                     Rect r = gd.GetComponent<RectTransform>().rect;
                     if(!r.Contains(t - gd.transform.localPosition))
                     {
-                        Animator va = (Animator)Cache.GetComponent("dialog", "Animator");
-                        va.SetTrigger("enableHide");
+                        Animator anim = (Animator)Cache.GetComponent("dialog", "Animator");
+                        anim.SetTrigger("enableHide");
                     }
                 }
                 // Began is handled once and then reset, so a press that never moves is not handled
@@ -209,7 +209,7 @@ public class Korm : MySceneScript
                     {
                         GameObject go;
                         
-                         myTarget fmt = (myTarget)targetPos[0];       
+                         myTarget reached = (myTarget)targetPos[0];       
          
                         Debug.Log("targetPos cnt: " + targetPos.Count);
                         // The reached target is removed first, so the count that follows tells
@@ -221,22 +221,22 @@ public class Korm : MySceneScript
                             targPosition = mt.pos;
 
                             //snap on background
-                            if (fmt.extPos != string.Empty && fmt.extPos != null)
+                            if (reached.extPos != string.Empty && reached.extPos != null)
                             {
-                                go = Cache.Get(fmt.name);
+                                go = Cache.Get(reached.name);
                                 go.transform.SetParent(obj.transform);
-                                go.transform.localPosition = parseStringToVector2(fmt.extPos);
+                                go.transform.localPosition = parseStringToVector2(reached.extPos);
                                 go.transform.localScale = new Vector2(1, 1);
                             }
                             go = Cache.Get("ind_src");
                             // The source indicator moves to the target just reached, and the
                             // target indicator slides on to the next one.
-                            go.transform.position = fmt.pos;
+                            go.transform.position = reached.pos;
 
                             Cache.GetImage(go.name).DOFade(1, 0.3f);
 
                             Cache.Get("ind_targ").transform.DOMove(targPosition, 0.5f);
-                            execAction(task.GetField("action").str, fmt, false);
+                            execAction(task.GetField("action").str, reached, false);
 
                           
                         }
@@ -245,7 +245,7 @@ public class Korm : MySceneScript
                             // Last target reached: the task's "end" step runs, and the source is
                             // untagged so it can no longer be dragged.
                             showNextTaskStep(task.GetField("end"));
-                            execAction(task.GetField("action").str, fmt, false);
+                            execAction(task.GetField("action").str, reached, false);
 
                             Cache.GetImage("ind_targ").DOFade(0, 0.3f);
 

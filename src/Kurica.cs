@@ -89,32 +89,32 @@ public class Kurica : MySceneScript
         egg.transform.localScale = new Vector3(1, 1, 1);
         egg.transform.localEulerAngles = new Vector3(0, 0);
         egg.AddComponent<Egg>();
-        Animator an = egg.AddComponent<Animator>();
-        an.runtimeAnimatorController = Resources.Load("Animation/egg/egg") as RuntimeAnimatorController;
+        Animator eggAn = egg.AddComponent<Animator>();
+        eggAn.runtimeAnimatorController = Resources.Load("Animation/egg/egg") as RuntimeAnimatorController;
         // Sibling index 1 sets where the egg is drawn among the hen's children.
         egg.transform.SetSiblingIndex(1);
-        an.SetInteger("level", level);
+        eggAn.SetInteger("level", level);
     }
 
     GameObject createImageObject(JSONObject json)
     {
         Debug.Log("call createImageObject: "+json.GetField("img").str);
         string nameimg = json.GetField("img").str;
-        GameObject prefab = new GameObject();
-        prefab.name = json.GetField("name")==null?nameimg:json.GetField("name").str;
+        GameObject go = new GameObject();
+        go.name = json.GetField("name")==null?nameimg:json.GetField("name").str;
 
-        Image im = prefab.AddComponent<Image>();
+        Image im = go.AddComponent<Image>();
 
 		// Throws when the sprite is not in the loaded atlas.
 		im.sprite = atlas[nameimg];
 
-        RectTransform r = prefab.GetComponent<RectTransform>();
+        RectTransform r = go.GetComponent<RectTransform>();
         r.sizeDelta = new Vector2(im.sprite.textureRect.width, im.sprite.textureRect.height);
 
-        UserData ud = prefab.AddComponent<UserData>();
+        UserData ud = go.AddComponent<UserData>();
         ud.json = json;
 
-        return prefab;
+        return go;
     }
 
     public Vector2 parseStringToVector2(string s)

@@ -126,8 +126,8 @@ public class Mices : MySceneScript {
 	// Update is called once per frame
 	void Update () {
 
-		Vector3 viewportPosition = Camera.main.ScreenToWorldPoint(pos);
-		Vector3 canvasPos = canvas.WorldToCanvas(viewportPosition);
+		Vector3 worldPosition = Camera.main.ScreenToWorldPoint(pos);
+		Vector3 canvasPos = canvas.WorldToCanvas(worldPosition);
 
 		switch (click) {
 		case ClickState.Began:
@@ -146,9 +146,9 @@ public class Mices : MySceneScript {
 				// The paw drops to 270 below the tap point, and the catch is judged once the drop
 				// ends.
 				s.Append(Cache.Get ("lapa").transform.DOLocalMoveY (canvasPos.y-270f, 0.3f).OnComplete (() => {
-					Vector2 corePos = Cache.Get ("lapa").transform.localPosition;
-					Vector2 zeroPos = Cache.Get ("mouse").transform.localPosition;
-					float dist = Mathf.Abs (corePos.x - zeroPos.x);
+					Vector2 lapaPos = Cache.Get ("lapa").transform.localPosition;
+					Vector2 mouseNowPos = Cache.Get ("mouse").transform.localPosition;
+					float dist = Mathf.Abs (lapaPos.x - mouseNowPos.x);
 					Debug.Log ("Lapa cap dist:" + dist);
 					// Only horizontal distance counts. For example, paw x 40 and mouse x 120
 					// differ by 80, which is under maxDist 100, so it is a catch.
