@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine.SceneManagement;
 using Calvavan;
 
@@ -115,15 +114,6 @@ public class Kurica : MySceneScript
         ud.json = json;
 
         return go;
-    }
-
-    public Vector2 parseStringToVector2(string s)
-    {
-        // Accepts "(x, y)" or "x,y", with a dot for decimals whatever the device's culture.
-        s = s.Replace("(", string.Empty).Replace(")", string.Empty).Replace(" ", string.Empty);
-        string[] ss = s.Split(',');
-        Vector2 v = new Vector2(float.Parse(ss[0], CultureInfo.InvariantCulture), float.Parse(ss[1], CultureInfo.InvariantCulture));
-        return v;
     }
 
 
