@@ -116,13 +116,7 @@ public class Dog : MySceneScript
 		
 	void Update()
 	{
-		Vector3 t;
-		// Every platform converts the world point into canvas space.
-		if(Application.platform == RuntimePlatform.Android){
-			t = canvas.WorldToCanvas(Camera.main.ScreenToWorldPoint(pos));
-		}else{
-			t = canvas.WorldToCanvas(Camera.main.ScreenToWorldPoint(pos));
-		}
+		Vector3 t = canvas.WorldToCanvas(Camera.main.ScreenToWorldPoint(pos));
 
 		switch (click) {
 		case ClickState.Began:

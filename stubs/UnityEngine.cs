@@ -465,7 +465,6 @@ namespace UnityEngine
 	}
 
 	public enum SystemLanguage { English, Russian, Unknown }
-	public enum RuntimePlatform { Android }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
@@ -481,8 +480,6 @@ namespace UnityEngine
 				return Enum.TryParse(c.EnglishName, out SystemLanguage l) ? l : SystemLanguage.Unknown;
 			}
 		}
-
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
 		public static NetworkReachability internetReachability
 		{
